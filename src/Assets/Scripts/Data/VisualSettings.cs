@@ -1,0 +1,2 @@
+public class VisualSettings : VisualSettingsBase<VisualSettings> {
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TouchScript.Gestures;
+
+public class GuiManager : GuiManagerBase<GuiManager> {
+}
