@@ -1,0 +1,2 @@
+public class GuiManagerBase<T> : SingletonMonoBehaviour<T> where T : MonoBehaviourBase {
+}

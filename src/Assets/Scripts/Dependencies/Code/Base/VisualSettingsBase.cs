@@ -1,0 +1,2 @@
+public class VisualSettingsBase<T> {
+}
