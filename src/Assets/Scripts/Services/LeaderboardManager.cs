@@ -147,6 +147,6 @@ public class LeaderboardManager : SingletonMonoBehaviour<LeaderboardManager> {
 			}
 		}
 		//the player is placed the last one
-		return scoreEntries.Last().Placing + 1;
+		return scoreEntries.Count + 1;
 	}
 }
