@@ -101,7 +101,8 @@ public static class Example {
 			case "submit":
 				leaderboard.SubmitScoreLevel(n, w[3], int.Parse(w[4]), (ok, id) => Say(ok, "submitted", w));
 				return;
-			default:
+			case "scores":
+			case "placing":
 				LeaderboardManager.ScoreLevelCallback show = (id, scores) => Console.WriteLine(w[0] == "scores"
 					? string.Join("\n", scores.Select(s => $"{s.Placing}. {s.Username} {s.Score} {s.Date:s}"))
 					: "placing " + leaderboard.CalculateNewPlacing(int.Parse(w[3]), scores));

@@ -315,7 +315,6 @@ namespace UnityEngine {
 		public void AddField(string name, string value) => fields.Add(new(name, value));
 	}
 
-	// a blocking HTTP POST
 	public class WWW {
 		static readonly HttpClient http = new();
 		public string text, error;
