@@ -71,7 +71,7 @@ public static class Example {
 	public static void Run(params string[] w) {
 		var game = GameManager.Instance;
 		var leaderboard = LeaderboardManager.Instance;
-		int n = w.Length > 2 ? int.Parse(w[2]) : 1;
+		int n = w.Length > 2 && w[0] != "pan" ? int.Parse(w[2]) : 1;
 		switch (w[0]) {
 			case "wait":
 				Frames(int.Parse(w[1]));

@@ -62,7 +62,7 @@ public class GameTests {
 	public void DraggingRotatesTheBaseButNotWhileTimeIsStopped() {
 		Example.Run("pan", "600", "300", "400", "500");
 		Time.timeScale = 0;
-		Example.Run("pan", "600", "300", "400", "500");
+		Example.Run("pan", "600", "300.5", "400", "500");
 		Assert.Equal(180, Angle, 2);
 	}
 
