@@ -109,7 +109,7 @@ public class LeaderboardManager : SingletonMonoBehaviour<LeaderboardManager> {
 	}
 
 	private List<ScoreEntry> ReadScores(XmlDocument scoresXml) {
-		XmlElement root = (XmlElement)scoresXml["scores"];
+		XmlElement root = scoresXml["scores"];
 		XmlNodeList nodes = root.ChildNodes;
 		int curBestScore = Int32.MinValue; //lowest value that can be held in an int
 		int curBestScorePlace = 0;
