@@ -133,8 +133,7 @@ public class GameManager : SingletonMonoBehaviour<GameManager> {
 		addPull *= addPullDecayMultiplier;
 
 		PlayerBase playerBase = FindObjectOfType<PlayerBase>();
-		var ballList = playerBase.GetComponentsInChildren<Ball>();
-		foreach (Ball ball in ballList) {
+		foreach (Ball ball in playerBase.GetComponentsInChildren<Ball>()) {
 			ball.ConnectedPlayerBase = null;
 		}
 		playerBase.ConnectedPlayerBase = playerBase;
